@@ -2,6 +2,7 @@ namespace Lanralin.Core {
     using System;
     using System.Linq;
     using System.Globalization;
+    using System.Security.Cryptography;
     using System.Web.Security;
 
     /// <summary>
@@ -48,21 +49,24 @@ namespace Lanralin.Core {
         /// string STR!USR!SOFT!VER!CORE!MACH!DATE!HASH
         /// </returns>
         public string ToString(bool secure) {
-            if (secure) {
-                throw new NotImplementedException("FIXME ADDME add hashcode");
-            }
             string hashCode = "0000";
             string strExpireDate = this.ExpiresAt.ToString(DateFormats[0], CultureInfo.InvariantCulture);
-            return string.Format("{0}!{1}!{2}!{3}!{4}!{5}!{6}!{7}",
+            string main = string.Format("{0}!{1}!{2}!{3}!{4}!{5}!{6}",
                           this.ServerId,
                           this.UserId,
                           this.Software,
                           this.Version,
                           this.CoreId,
                           this.Machine,
-                          strExpireDate,
-                          hashCode
+                          strExpireDate
                          );
+            if (secure) {
+                // salt: base64 of the md5 of a new guid, 24 characters
+                string salt = Convert.ToBase64String(MD5.Create().ComputeHash(Guid.NewGuid().ToByteArray()));
+                hashCode = FormsAuthentication.HashPasswordForStoringInConfigFile(
+                    main + PassKey + salt, "SHA1") + salt;
+            }
+            return main + "!" + hashCode;
         }
         public static bool TryParse(string s, out CoreToken tok, bool secure, bool validate) {
             string pattern = @"(([^-]*)-([^-]*)-([^-]*)-([^-]*)-([^-]*)-([^-]*)-([^-]*))-(.+)";
