@@ -42,8 +42,10 @@ namespace Lanralin.Core {
             }
             try {
                 byte[] bytesToBeEncrypted = Encoding.UTF8.GetBytes(fs);                
-                SHA1 sha = new SHA1CryptoServiceProvider();
-                byte[] bytesEncrypted = sha.ComputeHash(bytesToBeEncrypted);
+                byte[] bytesEncrypted;
+                using (SHA1 sha = new SHA1CryptoServiceProvider()) {
+                    bytesEncrypted = sha.ComputeHash(bytesToBeEncrypted);
+                }
                 var sb = new StringBuilder();
                 foreach (var b in bytesEncrypted) {
                     sb.Append(b.ToString("X2"));
