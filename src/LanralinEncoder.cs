@@ -27,8 +27,7 @@ namespace Lanralin.Core {
             if (string.IsNullOrEmpty(secret)) {
                 secret = m_Secret;
             }
-            var fs = secret + '@' + s;
-            return fs;
+            return secret + '@' + s;
         }
         #endregion
 
@@ -50,8 +49,7 @@ namespace Lanralin.Core {
                 foreach (var b in bytesEncrypted) {
                     sb.Append(b.ToString("X2"));
                 }
-                var res = sb.ToString();
-                return res;
+                return sb.ToString();
             } catch (Exception e) {
                 Logger.WriteError("exception {0}: fail to encode string", e.Message);
                 return null;
